@@ -20,12 +20,15 @@ namespace QUALERIO
         {
             if (IsAnAdministrator)
             {
-                string Command = args[0];
-                string ProductName = args[1] + " " + args[2];
+                string Command = args.Length > 0 ? args[0] : "";
+                string ProductName = string.Join(" ", args.Skip(1).Take(2));
                 if (Command.Equals("/PING", StringComparison.CurrentCultureIgnoreCase))
                 {
                     AgentControl(true);
-                    return 0;
+                    if (!Ping())
+                        return 1;
+                    else
+                        return 0;
                 }
                 else if (Command.Equals("/ABOUT", StringComparison.CurrentCultureIgnoreCase))
                 {
@@ -104,7 +107,7 @@ namespace QUALERIO
                 }
                 restartcounter++;
                 Thread.Sleep(1000);
-            } while (!Ping() && restartcounter != 30);
+            } while (Ping() != start && restartcounter != 30);
         }
 
         private static ServiceController GetAgent()
