@@ -61,10 +61,9 @@ namespace QUALERIO
                     {
                         writer.Write(Buffer);
                     }
-                    string InstallCommand = CMD;
                     Process process = new Process {
                         StartInfo = {
-                        FileName = InstallCommand,
+                        FileName = CMD,
                         UseShellExecute = true
                     }
                     };
