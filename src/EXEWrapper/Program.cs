@@ -137,7 +137,7 @@ namespace QUALERIO
                     WindowsPrincipal wp = new WindowsPrincipal(WindowsIdentity.GetCurrent());
                     _isAdministrator = wp.IsInRole(WindowsBuiltInRole.Administrator);
                 }
-                return Convert.ToBoolean(_isAdministrator);
+                return _isAdministrator.Value;
             }
         }
     }
